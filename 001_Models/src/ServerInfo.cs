@@ -47,7 +47,7 @@ namespace Models
                     Location = "CalneVel Logger Bin" + str,
                     ShareName = "",
                     IsVisible = true,
-                    Type = BIN_TYPE.BIN_LOGGER
+                    Type = BIN_TYPE.LOGGER
                 };
 
                 BinInfo.Add(bin);
@@ -66,7 +66,7 @@ namespace Models
                     Location = "CalneVel Remote Bin" + str,
                     ShareName = "",
                     IsVisible = true,
-                    Type = BIN_TYPE.BIN_REMOTE
+                    Type = BIN_TYPE.REMOTE
                 };
 
                 BinInfo.Add(bin);

@@ -16,7 +16,7 @@ namespace Models
             SourceName = "Source";
             Comment = "";
             BinNumber = 0;
-            BinType = BIN_TYPE.BIN_LOGGER;
+            BinType = BIN_TYPE.LOGGER;
             IsVisible = true;
             IsCurrent = true;
             IsDefault = false;

@@ -6,6 +6,7 @@ using System.Linq;
 using System.ServiceModel;
 
 using EW;
+using Enums = EW.Enums;
 
 using Models;
 

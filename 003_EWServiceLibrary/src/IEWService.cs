@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels; 
 
 using EW;
+using Enums = EW.Enums;
 using Models;
 
 namespace EWServiceLibrary

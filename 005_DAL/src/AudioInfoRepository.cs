@@ -157,8 +157,8 @@ namespace DAL
         {
             try
             {
-                string baseFull = Path.GetFullPath(basePath).TrimEnd('\\', '/') + "\\";
-                string full = Path.GetFullPath(path).TrimEnd('\\', '/') + "\\";
+                string baseFull = Path.GetFullPath(basePath).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+                string full = Path.GetFullPath(path).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
                 return full.StartsWith(baseFull, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)

@@ -105,8 +105,27 @@ namespace DAL
             return ReturnValue;
         }
 
+        /// <summary>
+        /// Writes BinInfo.dat in the layout GetBinInfo reads, with Type as its enum name.
+        /// </summary>
         public void SaveBinInfo(List<BinInfo> BinInfo)
         {
+            string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string strWriteTo = strCommonApplicationData + @"\EchoWave\Latitude\Server\Client Services\BinInfo.dat";
+
+            Directory.CreateDirectory(Path.GetDirectoryName(strWriteTo));
+
+            using (BinaryWriter bw = new BinaryWriter(new FileStream(strWriteTo, FileMode.Create)))
+            {
+                foreach (BinInfo bin in BinInfo)
+                {
+                    bw.Write(bin.ID);
+                    bw.Write(bin.IsVisible);
+                    bw.Write(bin.Location);
+                    bw.Write(bin.ShareName);
+                    bw.Write(bin.Type.ToString());
+                }
+            }
         }
     }
 }

@@ -2,6 +2,7 @@ using DAL.Interfaces;
 using EW.Enums;
 using Models;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 
@@ -48,7 +49,42 @@ namespace DAL
         //Public function
         public string UpdateServerInfo(ServerInfo serverInfo)
         {
-            return "UpdateServerInfoError";
+            string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string strWriteTo = strCommonApplicationData + @"\EchoWave\Latitude\Server\Client Services\ServerInfo.dat";
+
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(strWriteTo));
+
+                // Written in the order ReadServerInfo reads the fields back.
+                using (BinaryWriter bw = new BinaryWriter(new FileStream(strWriteTo, FileMode.Create)))
+                {
+                    bw.Write(serverInfo.AccessKey);
+                    bw.Write(serverInfo.Address);
+                    bw.Write(serverInfo.Address_2);
+                    bw.Write(serverInfo.City);
+                    bw.Write(serverInfo.CompanyName);
+                    bw.Write(serverInfo.ContactEmail);
+                    bw.Write(serverInfo.ContactName);
+                    bw.Write(serverInfo.ContactPhone);
+                    bw.Write(serverInfo.Country);
+                    bw.Write(serverInfo.Description);
+                    bw.Write(serverInfo.PostalCode);
+                    bw.Write(serverInfo.SerialNumber);
+                    bw.Write(serverInfo.ServerBuild);
+                    bw.Write(serverInfo.ServerName);
+                    bw.Write(serverInfo.ServerVersion);
+                    bw.Write(serverInfo.State_Province);
+                }
+
+                new BinInfoRepository().SaveBinInfo(new List<BinInfo>(serverInfo.BinInfo));
+            }
+            catch (Exception)
+            {
+                return "UpdateServerInfoError";
+            }
+
+            return "UpdateServerInfoSuccess";
         }
 
         //Helper

@@ -42,7 +42,36 @@ namespace DAL
         //Public Method
         public string UpdateSourceInfo(List<SourceInfo> sourceInfo)
         {
-            return "UpdateSourceInfoError";
+            string strCommonApplicationData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+            string strWriteTo = strCommonApplicationData + @"\EchoWave\Latitude\Server\Client Services\SourceInfo.dat";
+
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(strWriteTo));
+
+                // Written in the order ReadSourceInfo reads the fields back.
+                using (BinaryWriter bw = new BinaryWriter(new FileStream(strWriteTo, FileMode.Create)))
+                {
+                    foreach (SourceInfo source in sourceInfo)
+                    {
+                        bw.Write(source.BinNumber);
+                        bw.Write(source.BinType == BIN_TYPE.REMOTE ? "Remote" : "Logger");
+                        bw.Write(source.Comment);
+                        bw.Write(source.ID);
+                        bw.Write(source.IsCurrent);
+                        bw.Write(source.IsDefault);
+                        bw.Write(source.IsVisible);
+                        bw.Write(source.SourceID);
+                        bw.Write(source.SourceName);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                return "UpdateSourceInfoError";
+            }
+
+            return "UpdateSourceInfoSuccess";
         }
 
         //Helper

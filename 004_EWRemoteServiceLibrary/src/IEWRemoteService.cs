@@ -1,0 +1,9 @@
+using System.ServiceModel;
+
+namespace EWRemoteServiceLibrary
+{
+    [ServiceContract]
+    public interface IEWRemoteService
+    {
+    }
+}
