@@ -28,6 +28,7 @@ namespace Tests
         readonly string day = Start.ToString("yyyyMMdd_dddd");
         readonly string root = Path.Combine(Path.GetTempPath(), "ew-tests-" + Guid.NewGuid().ToString("N"));
         readonly string wav;
+        string InBin { get { return "Studio\\" + day + "\\10.00.00.000.wav"; } }
         readonly EWService service = new EWService();
         readonly ServerInfo server = new ServerInfo { Address = "1 Main Street", AccessKey = 7, SerialNumber = 42 };
         readonly SourceInfo remoteSource = new SourceInfo { ID = 6, SourceID = 9, SourceName = "Field", Comment = "van", BinNumber = 1, BinType = BIN_TYPE.REMOTE, IsVisible = false, IsDefault = true };
@@ -118,7 +119,7 @@ namespace Tests
             List<AudioInfo> finished = service.GetAudioInfo("srv", 1, BIN_TYPE.LOGGER, "Studio", day, true);
             Assert.Equal(new[] { "10.00.00.000.wav", "11.00.00.000.mp3" }, finished.Select(a => a.Name).OrderBy(n => n, StringComparer.Ordinal));
             AudioInfo first = finished.Single(a => a.Name == "10.00.00.000.wav");
-            Assert.Equal("Studio\\" + day + "\\10.00.00.000.wav", first.AudioFilePathInBin);
+            Assert.Equal(InBin, first.AudioFilePathInBin);
             Assert.Equal(new FileInfo(wav).Length, first.FileSize_Bytes);
 
             Assert.Empty(service.GetAudioInfo("srv", 1, BIN_TYPE.LOGGER, "..", "outside", false));
@@ -127,7 +128,7 @@ namespace Tests
         [Fact]
         public void GetAudioInfoDetails_reads_the_record_time_from_the_dat_file()
         {
-            AudioInfo info = new AudioInfo { BinNumber = 1, BinType = BIN_TYPE.LOGGER, AudioFilePathInBin = "Studio\\" + day + "\\10.00.00.000.wav" };
+            AudioInfo info = new AudioInfo { BinNumber = 1, BinType = BIN_TYPE.LOGGER, AudioFilePathInBin = InBin };
 
             Assert.Equal(Start.Ticks, service.GetAudioInfoDetails(info).RecordTimeValue);
         }
@@ -137,14 +138,14 @@ namespace Tests
         {
             AudioInfo found = service.GetAudioInfoBySearchCriteria(5, Start.AddSeconds(5), true);
 
-            Assert.Equal("Studio\\" + day + "\\10.00.00.000.wav", found.AudioFilePathInBin);
+            Assert.Equal(InBin, found.AudioFilePathInBin);
             Assert.Null(service.GetAudioInfoBySearchCriteria(5, Start.AddSeconds(20), true));
         }
 
         [Fact]
         public void DownloadAudioFile_sends_the_file_and_refuses_a_path_out_of_its_bin()
         {
-            AudioInfo info = new AudioInfo { BinNumber = 1, BinType = BIN_TYPE.LOGGER, AudioFilePathInBin = "Studio\\" + day + "\\10.00.00.000.wav" };
+            AudioInfo info = new AudioInfo { BinNumber = 1, BinType = BIN_TYPE.LOGGER, AudioFilePathInBin = InBin };
             MemoryStream received = new MemoryStream();
             using (Stream stream = service.DownloadAudioFile(info))
                 stream.CopyTo(received);
