@@ -1,19 +1,20 @@
 -- The event log that ExternalEventLogItemRepository searches, and the user its connection string names.
 CREATE DATABASE IF NOT EXISTS EW_ServerDB;
 
+-- The text columns may be NULL; the repository reads a NULL as an empty value.
 CREATE TABLE IF NOT EXISTS EW_ServerDB.remote_event_log (
     ID BIGINT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-    Title VARCHAR(255) NOT NULL DEFAULT '',
-    Artist VARCHAR(255) NOT NULL DEFAULT '',
-    Type VARCHAR(50) NOT NULL DEFAULT '',
-    Event VARCHAR(255) NOT NULL DEFAULT '',
+    Title VARCHAR(255),
+    Artist VARCHAR(255),
+    Type VARCHAR(50),
+    Event VARCHAR(255),
     DateTimeStamp DATETIME NOT NULL,
-    Cart VARCHAR(50) NOT NULL DEFAULT '',
-    Cut VARCHAR(50) NOT NULL DEFAULT '',
-    Status VARCHAR(50) NOT NULL DEFAULT '',
+    Cart VARCHAR(50),
+    Cut VARCHAR(50),
+    Status VARCHAR(50),
     Source INT NOT NULL,
-    SourceName VARCHAR(255) NOT NULL DEFAULT '',
-    SentFrom VARCHAR(255) NOT NULL DEFAULT ''
+    SourceName VARCHAR(255),
+    SentFrom VARCHAR(255)
 );
 
 CREATE USER IF NOT EXISTS 'YOUR_DB_USER'@'%' IDENTIFIED BY 'YOUR_DB_PASSWORD';

@@ -52,14 +52,14 @@ namespace Tests
             WriteRecording(Directory.CreateDirectory(Path.Combine(root, "outside")).FullName);
         }
 
-        static string WriteRecording(string folder)
+        static string WriteRecording(string folder, int secondsAfterStart = 0)
         {
-            string path = Path.Combine(folder, "10.00.00.000.wav");
+            string path = Path.Combine(folder, Start.AddSeconds(secondsAfterStart).ToString("HH.mm.ss.fff") + ".wav");
             using (WaveFileWriter writer = new WaveFileWriter(path, new WaveFormat(1000, 16, 1)))
                 writer.Write(new byte[20000], 0, 20000);
             using (BinaryWriter bw = new BinaryWriter(File.Create(Path.ChangeExtension(path, ".dat"))))
             {
-                bw.Write(Start.Ticks);
+                bw.Write(Start.AddSeconds(secondsAfterStart).Ticks);
                 bw.Write("Studio");
                 bw.Write(0);
             }
@@ -102,6 +102,31 @@ namespace Tests
         }
 
         [Fact]
+        public void GetSourceInfo_without_SourceInfo_dat_gives_the_legacy_shares_sources_of_the_bin_type()
+        {
+            File.Delete(Path.Combine(SettingsFolder.Value, "SourceInfo.dat"));
+            // The shares \\<machine>\<name> Logger Bin and Remote Bin, as MONO_IOMAP maps them;
+            // <name> is also the settings folder's first folder under /usr/share.
+            string machine = "/" + Environment.MachineName;
+            string shares = machine + "/" + SettingsFolder.Value.Split('/')[3];
+            bool machineExisted = Directory.Exists(machine);
+            Directory.CreateDirectory(shares + " Logger Bin/Studio");
+            Directory.CreateDirectory(shares + " Remote Bin/Field");
+            Directory.CreateDirectory(shares + " Remote Bin/Van");
+            try
+            {
+                Assert.Equal(new[] { "Studio" }, service.GetSourceInfo(BIN_TYPE.LOGGER).Select(s => s.SourceName));
+                Assert.Equal(new long[] { 0, 1 }, service.GetSourceInfo(BIN_TYPE.REMOTE).Select(s => s.ID).OrderBy(id => id));
+            }
+            finally
+            {
+                Directory.Delete(shares + " Logger Bin", true);
+                Directory.Delete(shares + " Remote Bin", true);
+                if (!machineExisted) Directory.Delete(machine);
+            }
+        }
+
+        [Fact]
         public void UpdateSourceInfo_then_GetSourceInfo_gives_each_bin_type_its_sources()
         {
             Assert.Equal(new[] { "Studio" }, service.GetSourceInfo(BIN_TYPE.LOGGER).Select(s => s.SourceName));
@@ -123,6 +148,9 @@ namespace Tests
             Assert.Equal(new FileInfo(wav).Length, first.FileSize_Bytes);
 
             Assert.Empty(service.GetAudioInfo("srv", 1, BIN_TYPE.LOGGER, "..", "outside", false));
+            // Another request reading the bins at the same time.
+            using (File.OpenRead(Path.Combine(SettingsFolder.Value, "BinInfo.dat")))
+                Assert.Equal(3, service.GetAudioInfo("srv", 1, BIN_TYPE.LOGGER, "Studio", day, false).Count);
         }
 
         [Fact]
@@ -140,6 +168,8 @@ namespace Tests
 
             Assert.Equal(InBin, found.AudioFilePathInBin);
             Assert.Null(service.GetAudioInfoBySearchCriteria(5, Start.AddSeconds(20), true));
+            WriteRecording(Path.GetDirectoryName(wav), 20);
+            Assert.Equal("10.00.20.000.wav", service.GetAudioInfoBySearchCriteria(5, Start.AddSeconds(20), true).Name);
         }
 
         [Fact]

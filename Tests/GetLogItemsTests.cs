@@ -52,13 +52,16 @@ namespace Tests
         {
             Add("Second", Day.AddHours(11));
             Add("First", Day.AddHours(9), "Spot", "Ella");
+            Add("No artist", Day.AddHours(10), artist: null);
+            Add("Last second", Day.AddDays(1).AddSeconds(-1));
             Add("Next day", Day.AddDays(1));
             Add("Other source", Day.AddHours(10), sourceOffset: 1);
 
             List<Models.LogItem> items = service.GetLogItems("localhost", "All", Day, Day, source, null, null, null, null, false).ToList();
 
-            Assert.Equal(new[] { "First", "Second" }, items.Select(i => i.Title));
+            Assert.Equal(new[] { "First", "No artist", "Second", "Last second" }, items.Select(i => i.Title));
             Assert.Equal(new object[] { "Ella", "Spot", Day.AddHours(9), source }, new object[] { items[0].Artist, items[0].Type, items[0].DateTimeStamp, items[0].Source });
+            Assert.Equal("", items[1].Artist);
         }
 
         [Theory]

@@ -115,14 +115,16 @@ namespace DAL
             if (!IsWithinFolder(BinPhysicalLocation, Fullpath2)) return audioInfo;
 
             // A missing .dat file throws FileNotFoundException to the caller.
-            FileStream fs = new FileStream(Fullpath2, FileMode.Open);
-            BinaryReader br = new BinaryReader(fs);
-            br.BaseStream.Position = 0;
-            audioInfo.RecordTimeValue = br.ReadInt64();
-            // The string and int that follow the time value are read but not used.
-            string x = br.ReadString();
-            int r = br.ReadInt32();
-            br.Close();
+            // Read-only and shared, so a .dat that the recorder still holds open can be read.
+            FileStream fs = new FileStream(Fullpath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            using (BinaryReader br = new BinaryReader(fs))
+            {
+                br.BaseStream.Position = 0;
+                audioInfo.RecordTimeValue = br.ReadInt64();
+                // The string and int that follow the time value are read but not used.
+                string x = br.ReadString();
+                int r = br.ReadInt32();
+            }
 
             return audioInfo;
         }
@@ -135,11 +137,13 @@ namespace DAL
         {
             string Fullpath2 = audioFilePath.Substring(0, audioFilePath.Length - 4) + ".dat";
 
-            FileStream fs = new FileStream(Fullpath2, FileMode.Open);
-            BinaryReader br = new BinaryReader(fs);
-            br.BaseStream.Position = 0;
-            long CreationTimeRaw = br.ReadInt64(); //This is only the time, not the date.
-            br.Close();
+            FileStream fs = new FileStream(Fullpath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            long CreationTimeRaw;
+            using (BinaryReader br = new BinaryReader(fs))
+            {
+                br.BaseStream.Position = 0;
+                CreationTimeRaw = br.ReadInt64(); //This is only the time, not the date.
+            }
 
             // The stored value counts ticks from the file's creation date onward. Subtracting
             // midnight of that date leaves only the offset into the day. Example: a value equal to

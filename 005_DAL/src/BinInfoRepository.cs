@@ -25,7 +25,7 @@ namespace DAL
                 return returnList;
             }
 
-            FileStream fs = new FileStream(strReadFrom, FileMode.Open);
+            FileStream fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             br.BaseStream.Position = 0;
             try
@@ -73,7 +73,7 @@ namespace DAL
                 return "";
             }
 
-            FileStream fs = new FileStream(strReadFrom, FileMode.Open);
+            FileStream fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             br.BaseStream.Position = 0;
             try

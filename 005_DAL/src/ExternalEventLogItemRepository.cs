@@ -57,7 +57,7 @@ namespace DAL
                 // The date bounds are formatted into the SQL rather than passed as parameters. The
                 // upper bound always uses 23:59:59 of the "to" day, so the time part of "to" is
                 // ignored.
-                StringBuilder queryBuilder = new StringBuilder("SELECT * FROM remote_event_log WHERE DateTimeStamp >= '" + from.ToString("yyyy-MM-dd HH:mm:ss") + "' AND DateTimeStamp < '" + to.ToString("yyyy-MM-dd 23:59:59") + "' AND Source = " + sourceID);
+                StringBuilder queryBuilder = new StringBuilder("SELECT * FROM remote_event_log WHERE DateTimeStamp >= '" + from.ToString("yyyy-MM-dd HH:mm:ss") + "' AND DateTimeStamp <= '" + to.ToString("yyyy-MM-dd 23:59:59") + "' AND Source = " + sourceID);
 
                 if (searchType != "All")
                 {
@@ -158,49 +158,49 @@ namespace DAL
                     LogItem _logItem = new LogItem() { ID = (Int64)rdr["ID"] };
 
                     temp = rdr["Title"];
-                    // DB NULL comes back as DBNull.Value, not null, so a NULL column fails the
-                    // cast below and ends the read through the catch.
-                    if (temp != null)
+                    // DB NULL comes back as DBNull.Value, not null; a NULL column keeps the
+                    // LogItem's default.
+                    if (temp != DBNull.Value)
                         _logItem.Title = (string)temp;
 
                     temp = rdr["Artist"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Artist = (string)temp;
 
                     temp = rdr["Type"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Type = (string)temp;
 
                     temp = rdr["Event"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Event = (string)temp;
 
                     temp = rdr["DateTimeStamp"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.DateTimeStamp = (DateTime)temp;
 
                     temp = rdr["Cart"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Cart = (string)temp;
 
                     temp = rdr["Cut"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Cut = (string)temp;
 
                     temp = rdr["Status"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Status = (string)temp;
 
                     temp = rdr["Source"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.Source = (int)temp;
 
                     temp = rdr["SourceName"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.SourceName = (string)temp;
 
                     temp = rdr["SentFrom"];
-                    if (temp != null)
+                    if (temp != DBNull.Value)
                         _logItem.SentFrom = (string)temp;
 
                     returnList.Add(_logItem);

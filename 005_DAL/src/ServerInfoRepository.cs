@@ -28,11 +28,11 @@ namespace DAL
 
             if (File.Exists(strReadFrom) == false)
             {
-                // In the legacy path, ServerVersion becomes 0 for any state whose name contains
-                // "Valid" and -1 otherwise.
+                // In the legacy path, ServerVersion becomes 0 for any state whose name starts with
+                // "VALID" and -1 otherwise.
                 serverInfo.ServerState = ReadServerInfo_Legacy();
 
-                if (serverInfo.ServerState.ToString().Contains("Valid"))
+                if (serverInfo.ServerState.ToString().StartsWith("VALID"))
                     serverInfo.ServerVersion = 0;
                 else
                     serverInfo.ServerVersion = -1;
@@ -92,7 +92,7 @@ namespace DAL
         {
             // Fields are read in a fixed order that must match the writer exactly. One missing or
             // extra field shifts every field after it.
-            FileStream fs = new FileStream(strReadFrom, FileMode.Open);
+            FileStream fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             try
             {
@@ -164,7 +164,7 @@ namespace DAL
                 return returnObject;
             }
 
-            FileStream fs = new FileStream(strReadFrom, FileMode.Open);
+            FileStream fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
             BinaryReader br = new BinaryReader(fs);
             br.BaseStream.Position = 0;
             try

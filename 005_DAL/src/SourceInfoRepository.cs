@@ -84,43 +84,44 @@ namespace DAL
 
             if (!File.Exists(strReadFrom))
             {
-                sourceInfo = ReadSourceInfo_Legacy(sourceInfo);
+                sourceInfo = ReadSourceInfo_Legacy(sourceInfo).FindAll(s => s.BinType == _binType);
                 return sourceInfo;
             }
 
             //Note: Should not throw an exception because the file exists
 
             FileStream fs = new FileStream(strReadFrom, FileMode.Open, FileAccess.Read);
-            BinaryReader br = new BinaryReader(fs);
-            br.BaseStream.Position = 0;
-            while (br.BaseStream.Position < br.BaseStream.Length)
+            using (BinaryReader br = new BinaryReader(fs))
             {
-                SourceInfo newSource = new SourceInfo();
-                newSource.BinNumber = br.ReadInt32();
-                string strBinType = br.ReadString();
-                // Any other bin type string leaves BinType at the enum default.
-                if (strBinType == "Logger")
-                    newSource.BinType = BIN_TYPE.LOGGER;
-                else if (strBinType == "Remote")
-                    newSource.BinType = BIN_TYPE.REMOTE;
-                newSource.Comment = br.ReadString();
-                newSource.ID = br.ReadInt64();
-                newSource.IsCurrent = br.ReadBoolean();
-                newSource.IsDefault = br.ReadBoolean();
-                newSource.IsVisible = br.ReadBoolean();
-                newSource.SourceID = br.ReadInt32();
-                newSource.SourceName = br.ReadString();
-                // Only sources whose bin type equals the requested one are kept, and the whole
-                // file is always read.
-                if (_binType == newSource.BinType)
+                br.BaseStream.Position = 0;
+                while (br.BaseStream.Position < br.BaseStream.Length)
                 {
-                    sourceInfo.Add(newSource);
-                }
+                    SourceInfo newSource = new SourceInfo();
+                    newSource.BinNumber = br.ReadInt32();
+                    string strBinType = br.ReadString();
+                    // Any other bin type string leaves BinType at the enum default.
+                    if (strBinType == "Logger")
+                        newSource.BinType = BIN_TYPE.LOGGER;
+                    else if (strBinType == "Remote")
+                        newSource.BinType = BIN_TYPE.REMOTE;
+                    newSource.Comment = br.ReadString();
+                    newSource.ID = br.ReadInt64();
+                    newSource.IsCurrent = br.ReadBoolean();
+                    newSource.IsDefault = br.ReadBoolean();
+                    newSource.IsVisible = br.ReadBoolean();
+                    newSource.SourceID = br.ReadInt32();
+                    newSource.SourceName = br.ReadString();
+                    // Only sources whose bin type equals the requested one are kept, and the whole
+                    // file is always read.
+                    if (_binType == newSource.BinType)
+                    {
+                        sourceInfo.Add(newSource);
+                    }
 
+                }
+                // Unlike the bin reader, there is no try/catch here, so a truncated record throws to
+                // the caller once the file is closed.
             }
-            // Unlike the bin reader, there is no try/catch here, so a truncated record throws to
-            // the caller.
-            br.Close();
 
             return sourceInfo;
 
@@ -130,6 +131,7 @@ namespace DAL
         private List<SourceInfo> ReadSourceInfo_Legacy(List<SourceInfo> sourceInfo)
         {
             int key = 0;
+            int remoteKey = 0;
             string strComputerName = System.Environment.MachineName;
 
             string strLogSub;
@@ -193,11 +195,11 @@ namespace DAL
                         {
                             BinPath = strLogSub,
                             BinType = BIN_TYPE.REMOTE,
-                            ID = 0,
+                            ID = remoteKey,
                             IsCurrent = true,
                             IsDefault = false,
                             IsVisible = true,
-                            SourceID = 0,
+                            SourceID = remoteKey,
                             SourceName = dirInfo.Name
                         };
 
@@ -207,6 +209,7 @@ namespace DAL
                         }
 
                         sourceInfo.Add(newSource);
+                        remoteKey++;
                     }
                 }
             }

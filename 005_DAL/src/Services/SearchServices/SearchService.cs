@@ -150,9 +150,9 @@ namespace DAL.Services.SearchServices
 
                     recordingTime = new TimeSpan(0, iHour, iMinute, iSecond, iMillisecond);
 
-                    // A file starting exactly at the timestamp is not "before" it, so the search
-                    // stops there and checks the previous file.
-                    if (recordingTime.Ticks < get_recordingTimeSpan.Ticks)
+                    // A file starting exactly at the timestamp counts as "before" it, so the search
+                    // goes on and that file is checked.
+                    if (recordingTime.Ticks <= get_recordingTimeSpan.Ticks)
                     {
                         //The get_recordingTimeSpan we're looking for must occur after this file, go to next and store this file
                         lastMatch = strCurrentFile.Name;
@@ -171,7 +171,8 @@ namespace DAL.Services.SearchServices
 
                     // The audio length is added to the start time. Example: a start of 10:00:00
                     // and a length of 30 min covers a timestamp up to just before 10:30:00.
-                    TimeSpan soundDuration = new AudioFileReader(foundFile.FullName).TotalTime;
+                    TimeSpan soundDuration;
+                    using (AudioFileReader reader = new AudioFileReader(foundFile.FullName)) soundDuration = reader.TotalTime;
 
                     //If the given get_recordingTimeSpan occurs during the duration of the sound bite
                     //We found a valid match
@@ -194,7 +195,8 @@ namespace DAL.Services.SearchServices
 
                 long creationDateActual = repository.GetRecordTimeStamp_Ticks(foundFile.FullName);
 
-                TimeSpan duration = new AudioFileReader(foundFile.FullName).TotalTime;
+                TimeSpan duration;
+                using (AudioFileReader reader = new AudioFileReader(foundFile.FullName)) duration = reader.TotalTime;
                 if (get_recordingTimeSpan.Ticks < (creationDateActual + duration.Ticks))
                 {
                     return foundFile.Name;
