@@ -54,12 +54,13 @@ namespace Tests
 
         static string WriteRecording(string folder, int secondsAfterStart = 0)
         {
-            string path = Path.Combine(folder, Start.AddSeconds(secondsAfterStart).ToString("HH.mm.ss.fff") + ".wav");
+            DateTime start = Start.AddSeconds(secondsAfterStart);
+            string path = Path.Combine(folder, start.ToString("HH.mm.ss.fff") + ".wav");
             using (WaveFileWriter writer = new WaveFileWriter(path, new WaveFormat(1000, 16, 1)))
                 writer.Write(new byte[20000], 0, 20000);
             using (BinaryWriter bw = new BinaryWriter(File.Create(Path.ChangeExtension(path, ".dat"))))
             {
-                bw.Write(Start.AddSeconds(secondsAfterStart).Ticks);
+                bw.Write(start.Ticks);
                 bw.Write("Studio");
                 bw.Write(0);
             }
