@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs against the local event log database that 005_DAL/EW_ServerDB.sql creates; each test adds
+    /// Runs against the local event log database that DAL/EW_ServerDB.sql creates; each test adds
     /// rows under a source number of its own and removes them after.
     /// </summary>
     public class GetLogItemsTests : IDisposable
