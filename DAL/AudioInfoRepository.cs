@@ -51,21 +51,19 @@ namespace DAL
             string[] Files = Directory.GetFiles(fullBinPath);
 
             //Run through each file in the list
-            string fileExtension = "";
+            string fileName = "";
             // Files are returned in the order Directory.GetFiles gives them; no sort is applied
             // here.
             foreach (string file in Files)
             {
                 AudioInfo data = new AudioInfo();
-                // This holds the whole file name, not only the extension, so the "~" prefix test
-                // below works on it.
-                fileExtension = System.IO.Path.GetFileName(file);
+                fileName = System.IO.Path.GetFileName(file);
 
                 //Check for wav, mp3 and mp2 formats
-                if (fileExtension.EndsWith(".wav") || fileExtension.EndsWith(".mp3") || fileExtension.EndsWith(".mp2"))
+                if (fileName.EndsWith(".wav") || fileName.EndsWith(".mp3") || fileName.EndsWith(".mp2"))
                 {
                     //Check for files beginning with "~" (indicates uncompleted or corrupted file)
-                    if (fileExtension.StartsWith("~") & filterIsRecording) continue;
+                    if (fileName.StartsWith("~") & filterIsRecording) continue;
 
                     //Check for files marked as hidden
                     if ((File.GetAttributes(file) & FileAttributes.Hidden) == FileAttributes.Hidden & filterIsRecording)
@@ -74,7 +72,7 @@ namespace DAL
                     }
 
                     //Add the information of the file to the collection
-                    FileInfo GetSize = new FileInfo(file);
+                    FileInfo fileInfo = new FileInfo(file);
                     data.Name = System.IO.Path.GetFileName(file);
                     data.Path = file;
                     data.Server = ServerLocation;
@@ -84,7 +82,7 @@ namespace DAL
                     // "Studio\20240101_Monday\10.00.00.000.wav"; GetAudioInfoDetails joins it back
                     // onto the bin location.
                     data.AudioFilePathInBin = source + "\\" + date + "\\" + data.Name;
-                    data.FileSize_Bytes = GetSize.Length;
+                    data.FileSize_Bytes = fileInfo.Length;
 
                     returnInfo.Add(data);
                 }
@@ -108,15 +106,15 @@ namespace DAL
             string fullPath = BinPhysicalLocation + "\\" + audioInfo.AudioFilePathInBin;
             // Swaps the last four characters for ".dat", so this only works for three-letter
             // extensions such as ".wav" or ".mp3".
-            string Fullpath2 = fullPath.Substring(0, fullPath.Length - 4) + ".dat";
+            string datFilePath = fullPath.Substring(0, fullPath.Length - 4) + ".dat";
 
             // The same containment check as in GetAudioInfo keeps AudioFilePathInBin from reaching
             // outside the bin.
-            if (!IsWithinFolder(BinPhysicalLocation, Fullpath2)) return audioInfo;
+            if (!IsWithinFolder(BinPhysicalLocation, datFilePath)) return audioInfo;
 
             // A missing .dat file throws FileNotFoundException to the caller.
             // Read-only and shared, so a .dat that the recorder still holds open can be read.
-            FileStream fs = new FileStream(Fullpath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            FileStream fs = new FileStream(datFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             using (BinaryReader br = new BinaryReader(fs))
             {
                 br.BaseStream.Position = 0;
@@ -135,9 +133,9 @@ namespace DAL
         /// </summary>
         public long GetRecordTimeStamp_Ticks(string audioFilePath)
         {
-            string Fullpath2 = audioFilePath.Substring(0, audioFilePath.Length - 4) + ".dat";
+            string datFilePath = audioFilePath.Substring(0, audioFilePath.Length - 4) + ".dat";
 
-            FileStream fs = new FileStream(Fullpath2, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+            FileStream fs = new FileStream(datFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             long CreationTimeRaw;
             using (BinaryReader br = new BinaryReader(fs))
             {
@@ -148,7 +146,7 @@ namespace DAL
             // The stored value counts ticks from the file's creation date onward. Subtracting
             // midnight of that date leaves only the offset into the day. Example: a value equal to
             // that date's ticks plus 36,000,000,000 gives 36,000,000,000, which is 1 hour.
-            long CreationDateActual = File.GetCreationTime(Fullpath2).Date.Ticks; //This is the actual date... but not the time
+            long CreationDateActual = File.GetCreationTime(datFilePath).Date.Ticks; //This is the actual date... but not the time
             long returnValue = CreationTimeRaw - CreationDateActual;
             return returnValue;
         }

@@ -134,7 +134,7 @@ namespace DAL
             int remoteKey = 0;
             string strComputerName = System.Environment.MachineName;
 
-            string strLogSub;
+            string strBinPath;
 
             // Checks up to four numbered shares per type. The first share has no suffix and the
             // rest are " 2" to " 4".
@@ -146,7 +146,7 @@ namespace DAL
                 //Logger Bins
                 string strBinLocation = @"\\" + strComputerName + @"\EchoWave Logger Bin" + strEndNumber;
 
-                strLogSub = "CalneVel Logger Bin" + strEndNumber;
+                strBinPath = "CalneVel Logger Bin" + strEndNumber;
 
                 if (Directory.Exists(strBinLocation))
                 {
@@ -157,7 +157,7 @@ namespace DAL
 
                         SourceInfo newSource = new SourceInfo()
                         {
-                            BinPath = strLogSub,
+                            BinPath = strBinPath,
                             BinType = BIN_TYPE.LOGGER,
                             ID = key,
                             IsCurrent = true,
@@ -182,18 +182,18 @@ namespace DAL
 
                 strBinLocation = @"\\" + strComputerName + @"\EchoWave Remote Bin" + strEndNumber;
 
-                strLogSub = "CalneVel Remote Bin" + strEndNumber;
+                strBinPath = "CalneVel Remote Bin" + strEndNumber;
 
                 if (Directory.Exists(strBinLocation))
                 {
                     string[] dirs = Directory.GetDirectories(strBinLocation);
-                    foreach (string str in dirs)
+                    foreach (string strDirectory in dirs)
                     {
-                        DirectoryInfo dirInfo = new DirectoryInfo(str);
+                        DirectoryInfo dirInfo = new DirectoryInfo(strDirectory);
 
                         SourceInfo newSource = new SourceInfo()
                         {
-                            BinPath = strLogSub,
+                            BinPath = strBinPath,
                             BinType = BIN_TYPE.REMOTE,
                             ID = remoteKey,
                             IsCurrent = true,

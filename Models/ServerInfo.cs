@@ -36,15 +36,15 @@ namespace Models
             BinInfo = new ObservableCollection<BinInfo>();
             for (int i = 0; i < 4; i++)
             {
-                string str = "";
+                string suffix = "";
                 // Only later bins get a suffix: index 0 gives "CalneVel Logger Bin", index 1 gives
                 // "CalneVel Logger Bin 2", index 3 gives "CalneVel Logger Bin 4".
                 if (i > 0)
-                    str = " " + (i + 1);
+                    suffix = " " + (i + 1);
 
                 var bin = new BinInfo()
                 {
-                    Location = "CalneVel Logger Bin" + str,
+                    Location = "CalneVel Logger Bin" + suffix,
                     ShareName = "",
                     IsVisible = true,
                     Type = BIN_TYPE.LOGGER
@@ -57,13 +57,13 @@ namespace Models
             // Bin 4".
             for (int i = 0; i < 4; i++)
             {
-                string str = "";
+                string suffix = "";
                 if (i > 0)
-                    str = " " + (i + 1);
+                    suffix = " " + (i + 1);
 
                 var bin = new BinInfo()
                 {
-                    Location = "CalneVel Remote Bin" + str,
+                    Location = "CalneVel Remote Bin" + suffix,
                     ShareName = "",
                     IsVisible = true,
                     Type = BIN_TYPE.REMOTE

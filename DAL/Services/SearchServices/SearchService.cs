@@ -34,7 +34,7 @@ namespace DAL.Services.SearchServices
 
             BinInfoRepository binInfoRepository = new BinInfoRepository();
 
-            string ServerLocation = binInfoRepository.GetBinLocation(_sourceInfo.BinNumber, BIN_TYPE.LOGGER);
+            string binLocation = binInfoRepository.GetBinLocation(_sourceInfo.BinNumber, BIN_TYPE.LOGGER);
 
             info.AudioFilePathInBin = _sourceInfo.BinPath;
             info.BinNumber = _sourceInfo.BinNumber;
@@ -50,7 +50,7 @@ namespace DAL.Services.SearchServices
 
             // Day folders are named like "20240305_Tuesday". The day name follows the current
             // culture, so it has to match the culture the recorder wrote the folders in.
-            searchPath = ServerLocation + "\\" + _sourceInfo.SourceName + "\\" + timeStamp.ToString("yyyyMMdd_dddd") + "\\";
+            searchPath = binLocation + "\\" + _sourceInfo.SourceName + "\\" + timeStamp.ToString("yyyyMMdd_dddd") + "\\";
 
             string fileName = GetFile(searchPath, timeStamp);
 
@@ -71,7 +71,7 @@ namespace DAL.Services.SearchServices
         /// </summary>
         private string GetFile(string searchPath, DateTime timeStamp)
         {
-            TimeSpan get_recordingTimeSpan = new TimeSpan(0, timeStamp.Hour, timeStamp.Minute, timeStamp.Second, timeStamp.Millisecond);
+            TimeSpan searchedTime = new TimeSpan(0, timeStamp.Hour, timeStamp.Minute, timeStamp.Second, timeStamp.Millisecond);
 
             int iHour = 0;
             int iMinute = 0;
@@ -93,9 +93,9 @@ namespace DAL.Services.SearchServices
                 FileInfo lastFoundFile = null;
                 FileInfo foundFile = null;
 
-                foreach (FileInfo strCurrentFile in Files)
+                foreach (FileInfo currentFile in Files)
                 {
-                    if (strCurrentFile.Name.EndsWith(".dat"))
+                    if (currentFile.Name.EndsWith(".dat"))
                     {
                         continue;
                     }
@@ -108,10 +108,10 @@ namespace DAL.Services.SearchServices
                     // The first audio file is the default candidate, so a timestamp before every
                     // file checks against the first file.
                     if (lastMatch == "")
-                        lastMatch = strCurrentFile.Name;
+                        lastMatch = currentFile.Name;
 
                     if (lastFoundFile == null)
-                        lastFoundFile = strCurrentFile;
+                        lastFoundFile = currentFile;
 
                     TimeSpan recordingTime;
 
@@ -120,18 +120,18 @@ namespace DAL.Services.SearchServices
                         //File is in the format HH.mm.ss.0000.wav
 
                         //Parse first two of file name as hour
-                        iHour = Int32.Parse(strCurrentFile.Name.Substring(0, 2));
+                        iHour = Int32.Parse(currentFile.Name.Substring(0, 2));
                         //Parse second two of file name as minute
-                        iMinute = Int32.Parse(strCurrentFile.Name.Substring(3, 2));
+                        iMinute = Int32.Parse(currentFile.Name.Substring(3, 2));
                         //Parse third two of file name as second
-                        iSecond = Int32.Parse(strCurrentFile.Name.Substring(6, 2));
+                        iSecond = Int32.Parse(currentFile.Name.Substring(6, 2));
                         //Parse the following three of file name as millisecond
                         try
                         {
                             //Some Logger bins do not contain the millisecond marker in their sub directories
 
-                            if (strCurrentFile.Name.Length >= 15)
-                                iMillisecond = Int32.Parse(strCurrentFile.Name.Substring(9, 3));
+                            if (currentFile.Name.Length >= 15)
+                                iMillisecond = Int32.Parse(currentFile.Name.Substring(9, 3));
                         }
                         catch (Exception ex)
                         {
@@ -152,17 +152,17 @@ namespace DAL.Services.SearchServices
 
                     // A file starting exactly at the timestamp counts as "before" it, so the search
                     // goes on and that file is checked.
-                    if (recordingTime.Ticks <= get_recordingTimeSpan.Ticks)
+                    if (recordingTime.Ticks <= searchedTime.Ticks)
                     {
-                        //The get_recordingTimeSpan we're looking for must occur after this file, go to next and store this file
-                        lastMatch = strCurrentFile.Name;
-                        lastFoundFile = strCurrentFile;
+                        //The searchedTime we're looking for must occur after this file, go to next and store this file
+                        lastMatch = currentFile.Name;
+                        lastFoundFile = currentFile;
 
                         continue;
                     }
 
                     //Once the next file's time is found to be larger,
-                    //the last found file is the preceeding match for the get_recordingTimeSpan we're looking for
+                    //the last found file is the preceeding match for the searchedTime we're looking for
                     foundFile = lastFoundFile;
 
                     // The start comes from the .dat time value, not the file name, and the .dat
@@ -174,10 +174,10 @@ namespace DAL.Services.SearchServices
                     TimeSpan soundDuration;
                     using (AudioFileReader reader = new AudioFileReader(foundFile.FullName)) soundDuration = reader.TotalTime;
 
-                    //If the given get_recordingTimeSpan occurs during the duration of the sound bite
+                    //If the given searchedTime occurs during the duration of the sound bite
                     //We found a valid match
                     //Otherwise, this match was invalid, the audio request does not exist
-                    if (get_recordingTimeSpan.Ticks < (creationTime + soundDuration.Ticks))
+                    if (searchedTime.Ticks < (creationTime + soundDuration.Ticks))
                     {
                         return foundFile.Name;
                     }
@@ -197,7 +197,7 @@ namespace DAL.Services.SearchServices
 
                 TimeSpan duration;
                 using (AudioFileReader reader = new AudioFileReader(foundFile.FullName)) duration = reader.TotalTime;
-                if (get_recordingTimeSpan.Ticks < (creationDateActual + duration.Ticks))
+                if (searchedTime.Ticks < (creationDateActual + duration.Ticks))
                 {
                     return foundFile.Name;
                 }
