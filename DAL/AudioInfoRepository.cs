@@ -120,8 +120,8 @@ namespace DAL
                 br.BaseStream.Position = 0;
                 audioInfo.RecordTimeValue = br.ReadInt64();
                 // The string and int that follow the time value are read but not used.
-                string x = br.ReadString();
-                int r = br.ReadInt32();
+                br.ReadString();
+                br.ReadInt32();
             }
 
             return audioInfo;

@@ -153,7 +153,7 @@ namespace DAL
 
                 while (rdr.Read())
                 {
-                    object temp = new object();
+                    object temp;
                     // ID is cast straight to Int64, so the column must come back as a BIGINT.
                     LogItem _logItem = new LogItem() { ID = (Int64)rdr["ID"] };
 

@@ -49,8 +49,7 @@ namespace EWServiceLibrary
         public AudioInfo GetAudioInfoBySearchCriteria(int source, DateTime timeStamp, bool filterIsRecording)
         {
             DAL.Services.SearchServices.SearchService searchService = new DAL.Services.SearchServices.SearchService();
-            AudioInfo result = searchService.Search(source, timeStamp, filterIsRecording);
-            return result;
+            return searchService.Search(source, timeStamp, filterIsRecording);
         }
 
         public string UpdateServerInfo(ServerInfo serverInfo)
@@ -90,8 +89,7 @@ namespace EWServiceLibrary
             {
                 // The stream is returned open; WCF reads it to the client and disposes it after
                 // the reply, so it must not be wrapped in a using block here.
-                FileStream fileStream = File.OpenRead(audioFileFullPath);
-                return fileStream;
+                return File.OpenRead(audioFileFullPath);
             }
             catch (IOException ex)
             {
@@ -105,12 +103,10 @@ namespace EWServiceLibrary
 
         public ObservableCollection<LogItem> GetLogItems(string server, string searchType, DateTime from, DateTime to, int sourceID, string title, string artist, string cart, string cut, bool exact)
         {
-            List<LogItem> results = new List<LogItem>();
             IExternalEventLogItemRepository externalEventLogItemRepository = new ExternalEventLogItemRepository();
-            results = externalEventLogItemRepository.GetExternalEventLogItems(server, searchType, from, to, sourceID, title, artist, cart, cut, exact);
+            List<LogItem> results = externalEventLogItemRepository.GetExternalEventLogItems(server, searchType, from, to, sourceID, title, artist, cart, cut, exact);
             // The list is copied into an ObservableCollection to match the contract's return type.
-            var items = new ObservableCollection<LogItem>(results);
-            return items;
+            return new ObservableCollection<LogItem>(results);
         }
 
     }

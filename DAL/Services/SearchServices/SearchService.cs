@@ -88,8 +88,6 @@ namespace DAL.Services.SearchServices
                 .OrderBy(f => f.Name)
                 .ToList();
 
-                string lastMatch = "";
-
                 FileInfo lastFoundFile = null;
                 FileInfo foundFile = null;
 
@@ -107,9 +105,6 @@ namespace DAL.Services.SearchServices
 
                     // The first audio file is the default candidate, so a timestamp before every
                     // file checks against the first file.
-                    if (lastMatch == "")
-                        lastMatch = currentFile.Name;
-
                     if (lastFoundFile == null)
                         lastFoundFile = currentFile;
 
@@ -155,7 +150,6 @@ namespace DAL.Services.SearchServices
                     if (recordingTime.Ticks <= searchedTime.Ticks)
                     {
                         //The searchedTime we're looking for must occur after this file, go to next and store this file
-                        lastMatch = currentFile.Name;
                         lastFoundFile = currentFile;
 
                         continue;
